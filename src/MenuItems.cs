@@ -1,0 +1,9 @@
+using UnityEngine;
+
+    public class MenuItems
+    {
+        private static void NewMenuOption()
+        {
+            PlayerPrefs.DeleteAll();
+        }    
+    }

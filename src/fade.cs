@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class fade : MonoBehaviour {
+
+	public  void faded(){
+		gameObject.SetActive(false);
+	}
+}
