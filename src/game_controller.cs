@@ -7,7 +7,6 @@ using System.Text;
 using System;
 using Random = UnityEngine.Random;
 
-public enum GameState { Start, Playing, Win, Lose}
 
 public class game_controller : MonoBehaviour {
 
