@@ -141,7 +141,7 @@ public class EnemyController : MonoBehaviour
 		if (game_controller.current.GameStatus != GameState.Lose &&
 		   game_controller.current.GameStatus != GameState.Win) {
 			if (e.Data.Name == "s_attack1") {
-				before_attack(0);
+				before_attack(1);
 			}
 
 			if(e.Data.Name == "s_attack2" || e.Data.Name == "s_attack3")
@@ -201,7 +201,7 @@ public class EnemyController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only id 1 limits this to the right hand. Every caller passes 0.
+	/// Id 1 (s_attack1) shows the right hand only; the other attacks show both.
 	/// </summary>
 	void before_attack(int id)
 	{

@@ -65,10 +65,9 @@ public class PlayerController : MonoBehaviour
 	{
 		cur_bold = bold_damn_max [id].x;
 		cur_damn = bold_damn_max [id].y;
-		// These calls redraw both bars. Each also subtracts id, so skin 2 starts 2 points below
-		// full.
-		subBold(id);
-		subDamn(id);
+		// These calls redraw both bars.
+		subBold(0);
+		subDamn(0);
 		char_menu.transform.GetChild (0).GetChild (0).GetChild (0).GetComponent<UnityEngine.UI.Text> ().text = game_controller.current.cur_skin.ToString();
 	}
 
@@ -162,9 +161,8 @@ public class PlayerController : MonoBehaviour
 
 				GameObject hit = start_hit_goku.GetComponent<pool> ().getObject ();
 				StartCoroutine(kamehameha(hit));
-				// Energy is charged from the pooled object's current damn. kamehameha overwrites
-				// that value only 2.3 s later.
-				subDamn(hit.GetComponent<skill_char>().damn);
+				// Energy is charged by half of max energy, the damage the beam gets 2.3 s later.
+				subDamn(bold_damn_max [game_controller.current.cur_skin].y / 2);
 			}
         } 
 	}

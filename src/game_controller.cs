@@ -291,7 +291,7 @@ public class game_controller : MonoBehaviour {
 	}
 	public void upPower()
 	{
-		if (GameStatus == GameState.Start)
+		if (GameStatus == GameState.Playing)
 		{
 			cur_skin++;
 			if (cur_skin >= num_active_skin)
