@@ -60,7 +60,7 @@ public class Scene {
 		return Add<BoxCollider2D>(go, b => b.size = new Vector2(width, height));
 	}
 
-	static SkeletonDataAsset Skeleton(params (string name, float duration, (float, string)[] events)[] animations) {
+	static SkeletonDataAsset Animations(params (string name, float duration, (float, string)[] events)[] animations) {
 		var data = new SkeletonDataAsset();
 		foreach (var a in animations) {
 			data.AddAnimation(a.name, a.duration, a.events);
@@ -126,7 +126,7 @@ public class Scene {
 		for (int i = 0; i < bosses.Length; i++) {
 			GameObject boss = bosses[i] = Node("boss_" + i, prefabs);
 			GameObject handL = Node("hand_l", boss, -80, 40, false), handR = Node("hand_r", boss, -80, -40, false);
-			Add<SkeletonAnimation>(boss, a => a.skeletonDataAsset = Skeleton(("idle", 1, new (float, string)[0]),
+			Add<SkeletonAnimation>(boss, a => a.skeletonDataAsset = Animations(("idle", 1, new (float, string)[0]),
 				("skill_1", 1.2f, new[] { (0.2f, "s_attack1"), (0.5f, "attack_1"), (1f, "to_idle") }),
 				("skill_2", 1.2f, new[] { (0.2f, "s_attack2"), (0.5f, "attack_2"), (1f, "to_idle") }),
 				("skill_3", 1.2f, new[] { (0.2f, "s_attack3"), (0.5f, "attack_3"), (1f, "to_idle") })));
@@ -155,7 +155,7 @@ public class Scene {
 			GameObject ch = chars[i] = Node("char_" + i, prefabs);
 			GameObject handR = Node("hand_r", ch, active: false), handL = Node("hand_l", ch, active: false);
 			GameObject genki = Node("genki", ch, active: false);
-			Add<SkeletonAnimation>(ch, a => a.skeletonDataAsset = Skeleton(("idle", 1, new (float, string)[0]),
+			Add<SkeletonAnimation>(ch, a => a.skeletonDataAsset = Animations(("idle", 1, new (float, string)[0]),
 				("skill_start", 2, new (float, string)[0]), ("skill_end", 0.7f, new[] { (0.6f, "to_idle") }),
 				("skill_1", 0.8f, new[] { (0.7f, "to_idle") }), ("skill_2", 0.8f, new[] { (0.7f, "to_idle") }),
 				("lose", 1, new (float, string)[0]), ("upPower", 1.2f, new[] { (1f, "to_idle_p") })));

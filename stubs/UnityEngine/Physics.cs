@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public Vector2 size = new Vector2(1, 1), offset;
 
 		internal void Bounds(out Vector3 min, out Vector3 max) {
-			Box(transform, offset, size, out min, out max);
+			Physics.Box(transform, offset, size, out min, out max);
 			min.z = float.MinValue;
 			max.z = float.MaxValue;
 		}
@@ -28,7 +28,19 @@ namespace UnityEngine {
 			other.Bounds(out Vector3 b0, out Vector3 b1);
 			return a0.x <= b1.x && b0.x <= a1.x && a0.y <= b1.y && b0.y <= a1.y;
 		}
+	}
 
+	public struct RaycastHit {
+		public Vector3 point;
+		public Collider collider;
+	}
+
+	public struct RaycastHit2D {
+		public Vector2 point;
+		public Collider2D collider;
+	}
+
+	public static class Physics {
 		/// <summary>A box's world corners, scaled with its object.</summary>
 		internal static void Box(Transform t, Vector3 center, Vector3 size, out Vector3 min, out Vector3 max) {
 			Vector3 s = t.lossyScale, c = t.position + new Vector3(center.x * s.x, center.y * s.y, center.z * s.z);
@@ -55,26 +67,14 @@ namespace UnityEngine {
 			}
 			return t0 <= t1 ? t0 : -1;
 		}
-	}
 
-	public struct RaycastHit {
-		public Vector3 point;
-		public Collider collider;
-	}
-
-	public struct RaycastHit2D {
-		public Vector2 point;
-		public Collider2D collider;
-	}
-
-	public static class Physics {
 		/// <summary>The nearest active BoxCollider that the ray crosses.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit) {
 			hit = new RaycastHit();
 			float best = float.MaxValue;
 			foreach (BoxCollider box in Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>())) {
-				BoxCollider2D.Box(box.transform, box.center, box.size, out Vector3 min, out Vector3 max);
-				float t = BoxCollider2D.Enter(ray.origin, ray.direction, min, max);
+				Box(box.transform, box.center, box.size, out Vector3 min, out Vector3 max);
+				float t = Enter(ray.origin, ray.direction, min, max);
 				if (box.enabled && t >= 0 && t < best) {
 					best = t;
 					hit = new RaycastHit { point = ray.origin + ray.direction * t, collider = box };
@@ -90,7 +90,7 @@ namespace UnityEngine {
 			Vector2 d = end - start;
 			return Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider2D>())
 				.Where(b => b.enabled)
-				.Select(b => { b.Bounds(out Vector3 min, out Vector3 max); return (b, t: BoxCollider2D.Enter(start, d, min, max)); })
+				.Select(b => { b.Bounds(out Vector3 min, out Vector3 max); return (b, t: Physics.Enter(start, d, min, max)); })
 				.Where(x => x.t >= 0 && x.t <= 1).OrderBy(x => x.t)
 				.Select(x => new RaycastHit2D { collider = x.b, point = start + d * x.t }).ToArray();
 		}
