@@ -108,6 +108,11 @@ namespace UnityEngine {
 			return objects.ToArray().SelectMany(o => o.components.ToArray()).OfType<MonoBehaviour>();
 		}
 
+		/// <summary>The enabled components of type T on active objects, in creation order.</summary>
+		internal static IEnumerable<T> Active<T>() where T : Behaviour {
+			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).Where(c => c.enabled);
+		}
+
 		static bool Live(MonoBehaviour b) {
 			return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 		}
@@ -122,8 +127,7 @@ namespace UnityEngine {
 
 		/// <summary>Each pair of active 2D boxes that begins to overlap this frame: OnTriggerEnter2D on both objects.</summary>
 		static void Contacts() {
-			BoxCollider2D[] boxes = objects.Where(o => o.activeInHierarchy)
-				.SelectMany(o => o.components.OfType<BoxCollider2D>()).Where(b => b.enabled).ToArray();
+			BoxCollider2D[] boxes = Active<BoxCollider2D>().ToArray();
 			var touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Length; i++) {
 				for (int j = i + 1; j < boxes.Length; j++) {

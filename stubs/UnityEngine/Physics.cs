@@ -72,10 +72,10 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hit) {
 			hit = new RaycastHit();
 			float best = float.MaxValue;
-			foreach (BoxCollider box in Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>())) {
+			foreach (BoxCollider box in Host.Active<BoxCollider>()) {
 				Box(box.transform, box.center, box.size, out Vector3 min, out Vector3 max);
 				float t = Enter(ray.origin, ray.direction, min, max);
-				if (box.enabled && t >= 0 && t < best) {
+				if (t >= 0 && t < best) {
 					best = t;
 					hit = new RaycastHit { point = ray.origin + ray.direction * t, collider = box };
 				}
@@ -88,8 +88,7 @@ namespace UnityEngine {
 		/// <summary>The active 2D boxes that the segment crosses, nearest first, with the point where it enters each.</summary>
 		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) {
 			Vector2 d = end - start;
-			return Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider2D>())
-				.Where(b => b.enabled)
+			return Host.Active<BoxCollider2D>()
 				.Select(b => { b.Bounds(out Vector3 min, out Vector3 max); return (b, t: Physics.Enter(start, d, min, max)); })
 				.Where(x => x.t >= 0 && x.t <= 1).OrderBy(x => x.t)
 				.Select(x => new RaycastHit2D { collider = x.b, point = start + d * x.t }).ToArray();
