@@ -266,6 +266,7 @@ public class game_controller : MonoBehaviour {
 		loadchar(char_id);
 		PlayerPrefs.SetInt("char", char_id);
 		num_active_skin = PlayerPrefs.GetInt("char_skin_" + char_id);
+		Skin = Resources.LoadAll<Sprite>("skin_" + char_id);
 		resetChar();
 	}
 	void resetChar()

@@ -127,7 +127,7 @@ public class MenuTests : GameTest {
 		Assert.False(Active(game.grid_char.transform.GetChild(0).GetChild(3)));
 		Assert.Equal(100, player.cur_bold);
 		Assert.Equal(1, Bar(player, 0).fillAmount);
-		Assert.Same(game.Skin[0], game.char_img[0].sprite);
+		Assert.Equal("skin_1_0", game.char_img[0].sprite.name);
 	}
 
 	[Fact]
