@@ -55,16 +55,16 @@ public class EnemyController : MonoBehaviour
 		// target_hit is looked up only when hit1 is set, and all three exp_hit methods parent
 		// their projectile to it.
 		if (hit1 != string.Empty) {
-			start_hit1 = GameObject.FindGameObjectWithTag (hit1);
+			start_hit1 = pool.findPool (hit1);
 			target_hit = GameObject.FindGameObjectWithTag ("enemy_hit_target");
 		}
 
 		if (hit2 != string.Empty) {
-			start_hit2 = GameObject.FindGameObjectWithTag (hit2);
+			start_hit2 = pool.findPool (hit2);
 		}
 
 		if (hit3 != string.Empty) {
-			start_hit3 = GameObject.FindGameObjectWithTag (hit3);
+			start_hit3 = pool.findPool (hit3);
 		}
         // Movement and attacks begin 1.5 s after Start.
         Invoke("delayBoss",1.5f);
@@ -79,7 +79,7 @@ public class EnemyController : MonoBehaviour
 	void autoPosi()
 	{
         Vector3 posi = new Vector3();
-		switch(Random.Range(1,8))
+		switch(Random.Range(1,7))
 		{
 		case 1: 
                 posi = new Vector3 (330, 180, 0);

@@ -98,8 +98,8 @@ public class PlayerController : MonoBehaviour
 
         if (flag_move)
         {
-            // Arrival is judged by equal distance from the world origin, not by equal position.
-            if (!Mathf.Approximately(gameObject.transform.position.magnitude, endPoint.magnitude))
+            // Arrival is judged by equal position.
+            if (gameObject.transform.position != endPoint)
             {
                 // The step is 1/(3·distance). At distance 10 that is 1/30 of the way. Below 1/3 it
                 // exceeds 1 and snaps to the target.
@@ -112,7 +112,7 @@ public class PlayerController : MonoBehaviour
 
         if (flag_move)
         {
-            if (Mathf.Approximately(gameObject.transform.position.magnitude, endPoint.magnitude))
+            if (gameObject.transform.position == endPoint)
             {
                 flag_move = false;
             }
@@ -380,10 +380,14 @@ public class PlayerController : MonoBehaviour
 
 	public void stopPlayer()
 	{
-		// Reset here because StopAllCoroutines would otherwise leave the shield flag set with no
-		// coroutine left to clear it.
+		// Reset here because StopAllCoroutines would otherwise leave the shield flag set and the
+		// effects shown with no coroutine left to clear them.
 		defender = false;
 		StopAllCoroutines ();
+		for (int i = 0; i < 3; i++) {
+			transform.GetChild (3).GetChild (i).gameObject.SetActive (false);
+		}
+		Coins_effect.SetActive (false);
 	}
 
 	public void itembean()

@@ -70,6 +70,7 @@ public class game_controller : MonoBehaviour {
 		if(current)
 		{
 			DestroyImmediate(this.gameObject);
+			return;
 		}else
 		{
 			current = this;

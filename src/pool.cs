@@ -27,6 +27,18 @@ public class pool : MonoBehaviour {
 		return obj;
 	}
 
+	/// <summary>
+	/// The pool object among those tagged tag, whose projectiles carry the same tag.
+	/// </summary>
+	public static GameObject findPool(string tag){
+		foreach (GameObject obj in GameObject.FindGameObjectsWithTag (tag)) {
+			if (obj.GetComponent<pool> () != null) {
+				return obj;
+			}
+		}
+		return null;
+	}
+
 	public void removeObject(GameObject obj){
 		obj.SetActive (false);
 		obj.transform.SetParent (transform);

@@ -25,9 +25,9 @@ public class skill_char : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// The pool parent is the object with this same tag, and finished skills are reparented to
+		// The pool parent is the pool with this same tag, and finished skills are reparented to
 		// it.
-		poolStart = GameObject.FindGameObjectWithTag (tag);
+		poolStart = pool.findPool (tag);
 	}
 
 	public void genkidama(){

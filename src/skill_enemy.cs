@@ -16,7 +16,7 @@ public class skill_enemy : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		poolStart = GameObject.FindGameObjectWithTag (gameObject.tag);		
+		poolStart = pool.findPool (gameObject.tag);		
 	}
 	
 	// Update is called once per frame

@@ -96,6 +96,12 @@ public class MatchTests : GameTest {
 		Assert.False(boss.hand_r.activeSelf);
 		Wait(1.1f);
 		Assert.NotEqual(spawn, boss.transform.localPosition);
+		// Each hop ends at one of the boss's fixed places, never at the origin.
+		Dodge();
+		for (int hop = 0; hop < 8; hop++) {
+			Wait(3);
+			Assert.NotEqual(Vector3.zero, boss.transform.localPosition);
+		}
 		Hit(boss.gameObject, 50);
 		Assert.Equal(0.8f, game.enemy_menu.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().fillAmount, 3);
 		Hit(boss.gameObject, 200);

@@ -131,6 +131,10 @@ namespace UnityEngine {
 		public static GameObject FindGameObjectWithTag(string tag) {
 			return Host.objects.Find(o => o.tag == tag && o.activeInHierarchy);
 		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag) {
+			return Host.objects.FindAll(o => o.tag == tag && o.activeInHierarchy).ToArray();
+		}
 	}
 
 	public class Component : Object {
