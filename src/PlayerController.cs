@@ -121,9 +121,9 @@ public class PlayerController : MonoBehaviour
 
 	public void PlayHit(int id)
 	{        
-        // Skills fire only in the default state (GameState 0). Each id also needs a boss under
+        // Skills fire only in the Playing state. Each id also needs a boss under
         // Poolenemy to aim at.
-        if (cur_damn > 0 && game_controller.current.GameStatus == (GameState)0)
+        if (cur_damn > 0 && game_controller.current.GameStatus == GameState.Playing)
         {
             // Five hits each cost 3·1.5^skin, so the total drain equals this threshold. At skin 2
             // the threshold is 33.75, and each hit costs 6.75.
@@ -217,8 +217,8 @@ public class PlayerController : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-		// Damage and pickups register only in the default, Kamehameha and PowerUP states.
-		if (game_controller.current.GameStatus == (GameState)0 || game_controller.current.GameStatus == GameState.Kamehameha 
+		// Damage and pickups register only in the Playing, Kamehameha and PowerUP states.
+		if (game_controller.current.GameStatus == GameState.Playing || game_controller.current.GameStatus == GameState.Kamehameha 
 			|| game_controller.current.GameStatus == GameState.PowerUP) {
 			if (other.gameObject.tag.Contains ("enemy_hit")) {
 				// The shield blocks damage, but the projectile is still consumed.
@@ -365,9 +365,9 @@ public class PlayerController : MonoBehaviour
 
     public void updatePower()
     {
-        // This only works from the default state. setBold_damn then refills the bars to the new
+        // This only works from the Playing state. setBold_damn then refills the bars to the new
         // skin's maximum.
-        if (game_controller.current.GameStatus == (GameState)0)
+        if (game_controller.current.GameStatus == GameState.Playing)
         {
             game_controller.current.GameStatus = GameState.PowerUP;
             cur_char.GetComponent<char_anim>().Power();
