@@ -118,7 +118,7 @@ public class EnemyController : MonoBehaviour
 
 		while (distCovered < 1)
 		{
-			distCovered = (Time.time - startTime)*1;
+			distCovered = Time.time - startTime;
 
 			transform.localPosition =new Vector3 (curveX.Evaluate (distCovered), curveY.Evaluate (distCovered),0);
 
@@ -231,7 +231,7 @@ public class EnemyController : MonoBehaviour
 				// 500.
 				hit.GetComponent<skill_enemy> ().damn = bold_max.y/2;
 			}
-			hit.transform.localScale = new Vector3 (1, 1, 1);
+			hit.transform.localScale = Vector3.one;
 			   
 			hit.SetActive (true);
 
@@ -254,7 +254,7 @@ public class EnemyController : MonoBehaviour
 			if (hit.name.Contains("enemy_hit_7")) {
 				hit.GetComponent<skill_enemy> ().damn = bold_max.y/2;
 			}
-			hit.transform.localScale = new Vector3 (1, 1, 1);
+			hit.transform.localScale = Vector3.one;
 
 			hit.SetActive (true);
 
@@ -275,7 +275,7 @@ public class EnemyController : MonoBehaviour
 			if (hit.name.Contains("enemy_hit_7")) {
 				hit.GetComponent<skill_enemy> ().damn = bold_max.y/2;
 			}
-			hit.transform.localScale = new Vector3 (1, 1, 1);
+			hit.transform.localScale = Vector3.one;
 
 			hit.SetActive (true);
 
@@ -311,9 +311,9 @@ public class EnemyController : MonoBehaviour
 
 	void explosion ()
 	{
-		GameObject obj_exp = Instantiate (exp_prefab) as GameObject;
+		GameObject obj_exp = Instantiate (exp_prefab);
 		obj_exp.transform.SetParent (transform.parent);
-		obj_exp.transform.localScale = new Vector3 (1, 1, 1);
+		obj_exp.transform.localScale = Vector3.one;
 		obj_exp.transform.position = transform.position;
 
 		Destroy (gameObject);

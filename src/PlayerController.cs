@@ -140,7 +140,7 @@ public class PlayerController : MonoBehaviour
 				hit2.transform.SetParent (target_hit);
 				// Damage equals the energy cost. At skin 1 both are 17.
 				hit2.GetComponent<skill_char> ().damn = 10 * Mathf.Pow(1.7f, game_controller.current.cur_skin);
-				hit2.transform.localScale = new Vector3 (1, 1, 1);
+				hit2.transform.localScale = Vector3.one;
 				hit2.transform.position = transform.GetChild(0).position;
 
 				hit2.GetComponent<skill_char> ().target = Poolenemy.transform.GetChild(0).position;
@@ -172,7 +172,7 @@ public class PlayerController : MonoBehaviour
 		yield return new WaitForSeconds (2.3f);
 		obj.transform.SetParent (target_hit);
 		obj.GetComponent<skill_char> ().damn = bold_damn_max [game_controller.current.cur_skin].y / 2;
-		obj.transform.localScale = new Vector3 (1, 1, 1);
+		obj.transform.localScale = Vector3.one;
 		obj.transform.position = transform.GetChild(0).position;
 
 		// The target is the boss position at launch, not a homing point.
@@ -200,7 +200,7 @@ public class PlayerController : MonoBehaviour
 	{
 		GameObject hit3 = start_hit3.GetComponent<pool> ().getObject ();
 		hit3.transform.SetParent (target_hit);
-		hit3.transform.localScale = new Vector3 (1, 1, 1);
+		hit3.transform.localScale = Vector3.one;
 		hit3.transform.position = transform.GetChild (0).position;
 
 		hit3.GetComponent<skill_char> ().target = Poolenemy.transform.GetChild(0).position;
@@ -254,9 +254,9 @@ public class PlayerController : MonoBehaviour
 
 	void explosion ()
 	{
-		GameObject obj_exp = Instantiate (prefab_exp) as GameObject;
+		GameObject obj_exp = Instantiate (prefab_exp);
 		obj_exp.transform.SetParent (transform.GetChild(2));
-		obj_exp.transform.localScale = new Vector3 (1, 1, 1);
+		obj_exp.transform.localScale = Vector3.one;
 		obj_exp.transform.position = transform.position;
 	}
 

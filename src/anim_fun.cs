@@ -16,14 +16,14 @@ public class anim_fun : MonoBehaviour
 	}
 	void OnDisable()
 	{
-		transform.GetComponent<Animator>().enabled = (true);
+		transform.GetComponent<Animator>().enabled = true;
 	}
 	public void stopAnim()
 	{
-		transform.GetComponent<Animator>().enabled = (false);
+		transform.GetComponent<Animator>().enabled = false;
 	}
 	public void stopAnimanddis()
 	{
-		transform.GetComponent<Animator>().enabled = (false);
+		transform.GetComponent<Animator>().enabled = false;
 	}
 }

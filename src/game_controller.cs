@@ -167,8 +167,7 @@ public class game_controller : MonoBehaviour {
 			arr = new int[5] { -1,-1,level,-1,-1};
 		}else
 		{
-			int i = level % 4;
-			switch (i)
+			switch (level % 4)
 			{
 				case 0:
 					arr = new int[5] { -1, -1, level / 4 + 3, -1, -1 };
@@ -324,10 +323,9 @@ public class game_controller : MonoBehaviour {
 		old_level = current_level;
 		current_level++;
 
-		string evt = "LEVEL_MAX";
 		Dictionary<string, object> eventParameters = new Dictionary<string, object>();
 		eventParameters.Add("level", current_level);
-		Analytics.CustomEvent(evt, eventParameters);
+		Analytics.CustomEvent("LEVEL_MAX", eventParameters);
 
 
 		if (current_level > maxlevelactive)

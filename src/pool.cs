@@ -11,7 +11,7 @@ public class pool : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < pooledAmount; ++i) 
 		{
-			GameObject Obj = Instantiate (PooledPrefab) as GameObject;
+			GameObject Obj = Instantiate (PooledPrefab);
 			Obj.transform.SetParent (transform);
 			Obj.SetActive (false);
 		}
@@ -23,8 +23,7 @@ public class pool : MonoBehaviour {
 		}
 
 		// When the pool is empty, the new instance has no parent until removeObject.
-		GameObject obj = Instantiate (PooledPrefab) as GameObject;
-		return obj;
+		return Instantiate (PooledPrefab);
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ public class pool_exp_big : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < pooledAmount; ++i) 
 		{
-			GameObject Obj = Instantiate (PooledPrefab) as GameObject;
+			GameObject Obj = Instantiate (PooledPrefab);
 			Obj.transform.SetParent (transform);
 			Obj.SetActive (false);
 		}
@@ -29,8 +29,7 @@ public class pool_exp_big : MonoBehaviour {
 			return transform.GetChild (0).gameObject;
 		}
 
-		GameObject obj = Instantiate (PooledPrefab) as GameObject;
-		return obj;
+		return Instantiate (PooledPrefab);
 	}
 
 	public void removeObject(GameObject obj){

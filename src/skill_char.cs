@@ -87,14 +87,14 @@ public class skill_char : MonoBehaviour {
 		if (tag.Length == 9 && other.gameObject.tag.Length == 10) {
 			// Equal power removes both. Otherwise the weaker is removed and the stronger loses the
 			// weaker's power: 30 against 50 leaves the enemy 20.
-			if (GetComponent<skill_char> ().damn == other.gameObject.GetComponent<skill_enemy> ().damn) {
+			if (damn == other.gameObject.GetComponent<skill_enemy> ().damn) {
 				destroyObj ();
 				other.gameObject.GetComponent<skill_enemy> ().destroyObj ();
-			} else if (transform.GetComponent<skill_char> ().damn < other.gameObject.GetComponent<skill_enemy> ().damn) {
-				other.gameObject.GetComponent<skill_enemy> ().damn -= transform.GetComponent<skill_char> ().damn;
+			} else if (damn < other.gameObject.GetComponent<skill_enemy> ().damn) {
+				other.gameObject.GetComponent<skill_enemy> ().damn -= damn;
 				destroyObj ();
 			} else {
-				GetComponent<skill_char> ().damn -= other.gameObject.GetComponent<skill_enemy> ().damn;
+				damn -= other.gameObject.GetComponent<skill_enemy> ().damn;
 				other.gameObject.GetComponent<skill_enemy> ().destroyObj ();
 			}
 		}

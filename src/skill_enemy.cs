@@ -35,15 +35,15 @@ public class skill_enemy : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D other){
 		// Same clash rule as skill_char with the roles swapped; the other must carry skill_char.
 		if (gameObject.tag.Length == 9 && other.gameObject.tag.Length == 10) {
-			if (transform.GetComponent<skill_enemy> ().damn == other.gameObject.GetComponent<skill_char> ().damn) {
+			if (damn == other.gameObject.GetComponent<skill_char> ().damn) {
 				destroyObj ();
 				other.gameObject.GetComponent<skill_char> ().destroyObj ();
-			} else if (transform.GetComponent<skill_enemy> ().damn < other.gameObject.GetComponent<skill_char> ().damn) {
-				other.gameObject.GetComponent<skill_char> ().damn -= transform.GetComponent<skill_enemy> ().damn;
+			} else if (damn < other.gameObject.GetComponent<skill_char> ().damn) {
+				other.gameObject.GetComponent<skill_char> ().damn -= damn;
 				destroyObj ();
 			} else {
 				// For example, 50 against 30 leaves this one 20 and removes the other.
-				transform.GetComponent<skill_enemy> ().damn -= other.gameObject.GetComponent<skill_char> ().damn;
+				damn -= other.gameObject.GetComponent<skill_char> ().damn;
 				other.gameObject.GetComponent<skill_char> ().destroyObj ();
 			}
 		}
