@@ -48,7 +48,7 @@ public class EnemyController : MonoBehaviour
 		state = anim.state;
 		// Spine events drive the hits and also restart the attack cycle, so every skill animation
 		// needs its events for the loop to continue.
-		state.Event += evenSkeleton;
+		state.Event += handleEvent;
 
 		transform.GetComponent<Animator>().enabled = true;
 
@@ -136,7 +136,7 @@ public class EnemyController : MonoBehaviour
 	/// s_attack events show the hands. attack_ events spawn a projectile and hide the hands 0.3 s
 	/// later.
 	/// </summary>
-	void evenSkeleton(Spine.TrackEntry entry, Spine.Event e)
+	void handleEvent(Spine.TrackEntry entry, Spine.Event e)
 	{
 		if (game_controller.current.GameStatus != GameState.Lose &&
 		   game_controller.current.GameStatus != GameState.Win) {
@@ -150,17 +150,17 @@ public class EnemyController : MonoBehaviour
 			}
 			if (e.Data.Name == "attack_1") {
 				exp_hit1 ();
-				StartCoroutine (affter_attack ());
+				StartCoroutine (after_attack ());
         	}
 
 			if (e.Data.Name == "attack_2") {
 				exp_hit2 ();
-				StartCoroutine (affter_attack());
+				StartCoroutine (after_attack());
 			}
 
 			if (e.Data.Name == "attack_3") {
 				exp_hit3 ();
-				StartCoroutine (affter_attack ());
+				StartCoroutine (after_attack ());
 			}
 
 		}
@@ -213,7 +213,7 @@ public class EnemyController : MonoBehaviour
 		}
 	}
 
-	IEnumerator affter_attack()
+	IEnumerator after_attack()
 	{
 		yield return new WaitForSeconds (0.3f);
 		hand_l.SetActive (false);

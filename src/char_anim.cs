@@ -28,7 +28,7 @@ public class char_anim : MonoBehaviour {
 		anim = GetComponent<SkeletonAnimation>();
 		state = anim.state;
 
-		state.Event += evenSkeleton;
+		state.Event += handleEvent;
 
 	}
 	void startKi()
@@ -68,7 +68,7 @@ public class char_anim : MonoBehaviour {
 		yield return new WaitForSeconds(0.7f);
 		genki.SetActive(false);
 	}
-	void evenSkeleton(TrackEntry entry, Spine.Event e) {
+	void handleEvent(TrackEntry entry, Spine.Event e) {
 		// Get custom data from the Event:
 		if (e.Data.Name == "to_idle")
 		{

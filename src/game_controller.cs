@@ -137,7 +137,7 @@ public class game_controller : MonoBehaviour {
 		resetgame();
 		loadnextboss();
 		Invoke("changeBG", .5f);
-		InvokeRepeating("createdubleItem", 15,20);
+		InvokeRepeating("createDoubleItem", 15,20);
 		InvokeRepeating("create_coinItem", 20, 50);
 	}
 
@@ -440,7 +440,7 @@ public class game_controller : MonoBehaviour {
 		item.transform.localScale = new Vector2(1, 1);
 		item.transform.localPosition = new Vector2(700, Random.Range(-300, 300));
 	}
-	void createdubleItem()
+	void createDoubleItem()
 	{
 		StartCoroutine(createItem());
 	}

@@ -21,7 +21,7 @@ public class skill_char : MonoBehaviour {
 	/// <summary>
 	/// Key times for the extra y key in singleHit; id must be 0 to 4.
 	/// </summary>
-	float[] test = { 0.00f, 0.02f, 0.03f, -0.02f, -0.03f };
+	float[] riseKeyTimes = { 0.00f, 0.02f, 0.03f, -0.02f, -0.03f };
 
 	// Use this for initialization
 	void Start () {
@@ -56,7 +56,7 @@ public class skill_char : MonoBehaviour {
 		AnimationCurve curveX = new AnimationCurve (keysX);
 		AnimationCurve curveY = new AnimationCurve (keysY);
 		// Adds a random rise of 0 to 2 units.
-		curveY.AddKey (test[id], transform.position.y + 2 * UnityEngine.Random.value);
+		curveY.AddKey (riseKeyTimes[id], transform.position.y + 2 * UnityEngine.Random.value);
 		float startTime = Time.time;
 		distCovered = 0f;
 		while (distCovered < 1) {

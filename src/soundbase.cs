@@ -46,8 +46,8 @@ public class soundbase : MonoBehaviour {
 	/// <summary>
 	/// true turns music on and saves 0.
 	/// </summary>
-	public void swichMusic(bool stt){
-		if (stt) {
+	public void swichMusic(bool on){
+		if (on) {
 			musicOn = 0;
 			PlayerPrefs.SetInt ("music", 0); 
 			ChangeMenuMusic (true);
@@ -62,8 +62,8 @@ public class soundbase : MonoBehaviour {
 	/// <summary>
 	/// true turns sound on and saves 0.
 	/// </summary>
-	public void swichSound(bool stt){
-		if (stt) {
+	public void swichSound(bool on){
+		if (on) {
 			soundOn = 0;
 			PlayerPrefs.SetInt ("sound", 0);
 		} else {
@@ -75,9 +75,9 @@ public class soundbase : MonoBehaviour {
 	/// <summary>
 	/// Child 0 plays the menu music, and its own child 0 plays the in-game music.
 	/// </summary>
-	public void ChangeMenuMusic (bool stt)
+	public void ChangeMenuMusic (bool on)
 	{
-		if (stt) {
+		if (on) {
 			transform.GetChild (0).GetComponent<AudioSource> ().Play ();
 		} else {
 			transform.GetChild (0).GetComponent<AudioSource> ().Stop ();
